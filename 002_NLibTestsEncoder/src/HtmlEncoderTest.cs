@@ -39,5 +39,21 @@ namespace NLib.Tests.Encoder
 
         [Fact]
         public void Test_Decode_Chinese() => Assert.True(HtmlEncoder.Decode(CHINESE_TGT) == CHINESE_SRC);
+
+        [Fact]
+        public void Test_Encode_Default() => Assert.True(HtmlEncoder.Encode("\u00e9\u0101a") == "&eacute;&#257;a");
+
+        [Fact]
+        public void Test_Decode_SurrogatePair() => Assert.True(HtmlEncoder.Decode("&#x1F600;") == "\uD83D\uDE00");
+
+        /// <summary>
+        /// An unknown name, "&amp;;", a number that does not parse and a '&amp;' with no later ';' are
+        /// copied verbatim, and the reference between them is still decoded.
+        /// </summary>
+        [Fact]
+        public void Test_Decode_Verbatim() => Assert.True(HtmlEncoder.Decode("&bogus; &; &#xZZ; &lt; & x") == "&bogus; &; &#xZZ; < & x");
+
+        [Fact]
+        public void Test_Decode_CaseSensitive() => Assert.True(HtmlEncoder.Decode("&Auml;&auml;") == "\u00c4\u00e4");
     }
 }
