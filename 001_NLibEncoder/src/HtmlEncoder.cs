@@ -100,11 +100,12 @@ namespace NLib.Encoder
                             uint code = 0;
                             // A second character of 'x' or 'X' selects hexadecimal; anything else
                             // is parsed as decimal. Parsing uses the invariant culture so the
-                            // current locale cannot change the result.
+                            // current locale cannot change the result. A value above U+10FFFF is no
+                            // character, so it fails too.
                             bool result = !(entity.Length > 1 && (entity[1] == 'x' || entity[1] == 'X')) ?
                                     uint.TryParse(entity.Substring(1), NumberStyles.Integer, NumberFormatInfo.InvariantInfo, out code) :
                                     uint.TryParse(entity.Substring(2), NumberStyles.AllowHexSpecifier, NumberFormatInfo.InvariantInfo, out code);
-                            if (result)
+                            if (result && code <= 0x10ffff)
                             {
                                 // Values up to 0xFFFF fit in one UTF-16 char. Larger values need a
                                 // surrogate pair.

@@ -47,11 +47,11 @@ namespace NLib.Tests.Encoder
         public void Test_Decode_SurrogatePair() => Assert.True(HtmlEncoder.Decode("&#x1F600;") == "\uD83D\uDE00");
 
         /// <summary>
-        /// An unknown name, "&amp;;", a number that does not parse and a '&amp;' with no later ';' are
-        /// copied verbatim, and the reference between them is still decoded.
+        /// An unknown name, "&amp;;", a number that does not parse or is above U+10FFFF and a '&amp;'
+        /// with no later ';' are copied verbatim, and the reference between them is still decoded.
         /// </summary>
         [Fact]
-        public void Test_Decode_Verbatim() => Assert.True(HtmlEncoder.Decode("&bogus; &; &#xZZ; &lt; & x") == "&bogus; &; &#xZZ; < & x");
+        public void Test_Decode_Verbatim() => Assert.True(HtmlEncoder.Decode("&bogus; &; &#xZZ; &#x110000; &lt; & x") == "&bogus; &; &#xZZ; &#x110000; < & x");
 
         [Fact]
         public void Test_Decode_CaseSensitive() => Assert.True(HtmlEncoder.Decode("&Auml;&auml;") == "\u00c4\u00e4");
