@@ -83,10 +83,10 @@ namespace NLib.Encoder
                 char c = value[index];
                 if (c == '&')
                 {
-                    // Without a later ';' only the '&' is copied. Scanning then carries on at the
-                    // next character, so the rest of the text is still decoded.
-                    int end = value.IndexOf(";", index + 1);
-                    if (end == -1)
+                    // Without a ';' before the next '&' only the '&' is copied. Scanning then
+                    // carries on at the next character, so the rest of the text is still decoded.
+                    int end = value.IndexOfAny(new[] { ';', '&' }, index + 1);
+                    if (end == -1 || value[end] == '&')
                     {
                         sb.Append(c);
                     }

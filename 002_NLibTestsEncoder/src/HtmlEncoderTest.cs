@@ -48,10 +48,11 @@ namespace NLib.Tests.Encoder
 
         /// <summary>
         /// An unknown name, "&amp;;", a number that does not parse or is above U+10FFFF and a '&amp;'
-        /// with no later ';' are copied verbatim, and the reference between them is still decoded.
+        /// with no ';' before the next '&amp;' or the end are copied verbatim, and the reference after
+        /// them is still decoded.
         /// </summary>
         [Fact]
-        public void Test_Decode_Verbatim() => Assert.True(HtmlEncoder.Decode("&bogus; &; &#xZZ; &#x110000; &lt; & x") == "&bogus; &; &#xZZ; &#x110000; < & x");
+        public void Test_Decode_Verbatim() => Assert.True(HtmlEncoder.Decode("&bogus; &; &#xZZ; &#x110000; & &lt; & x") == "&bogus; &; &#xZZ; &#x110000; & < & x");
 
         [Fact]
         public void Test_Decode_CaseSensitive() => Assert.True(HtmlEncoder.Decode("&Auml;&auml;") == "\u00c4\u00e4");
