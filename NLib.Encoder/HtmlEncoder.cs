@@ -32,9 +32,9 @@ namespace NLib.Encoder
 
         static HtmlEncoder()
         {
-            for (int i = 0; i < HtmlEncoder.entities.Length; i++)
+            for (int i = 0; i < entities.Length; i++)
             {
-                Tuple<string, int> tuple = HtmlEncoder.entities[i];
+                Tuple<string, int> tuple = entities[i];
                 // Names are case-sensitive keys, so "Auml" and "auml" map to different characters.
                 e2i.Add(tuple.Item1, tuple.Item2);
                 i2e.Add(tuple.Item2, tuple.Item1);
@@ -50,7 +50,7 @@ namespace NLib.Encoder
             for (int i = 0; i < value.Length; i++)
             {
                 char c = value[i];
-                string result = null;
+                string result;
                 // The char converts implicitly to int, so the lookup is by UTF-16 code unit. A
                 // character outside the basic plane is therefore encoded as two separate surrogate
                 // references.
@@ -97,7 +97,7 @@ namespace NLib.Encoder
                         string entity = value.Substring(index + 1, end - index - 1);
                         if (entity.Length > 0 && entity[0] == '#')
                         {
-                            uint code = 0;
+                            uint code;
                             // A second character of 'x' or 'X' selects hexadecimal; anything else
                             // is parsed as decimal. Parsing uses the invariant culture so the
                             // current locale cannot change the result. A value above U+10FFFF is no
@@ -129,10 +129,10 @@ namespace NLib.Encoder
                         }
                         else
                         {
-                            int index2;
-                            if (e2i.TryGetValue(entity, out index2))
+                            int code;
+                            if (e2i.TryGetValue(entity, out code))
                             {
-                                sb.Append((char)index2);
+                                sb.Append((char)code);
                             }
                             else
                             {
@@ -162,8 +162,8 @@ namespace NLib.Encoder
             // Worked example: 0x1F600 - 0x10000 = 0xF600. Then 0xF600 / 0x400 = 0x3D, giving
             // leading 0xD83D. And 0xF600 % 0x400 = 0x200, giving trailing 0xDE00.
             int utf32 = (int)(smpChar - 0x10000);
-            leadingSurrogate = (char)((utf32 / 0x400) + (int)0xD800);
-            trailingSurrogate = (char)((utf32 % 0x400) + (int)0xDC00);
+            leadingSurrogate = (char)((utf32 / 0x400) + 0xD800);
+            trailingSurrogate = (char)((utf32 % 0x400) + 0xDC00);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace NLib.Encoder
         /// </summary>
         private static string GetRadixStringFromInt32(int value, NumberRadix radix)
         {
-            string result = string.Empty;
+            string result;
             switch (radix)
             {
                 default:
