@@ -13,6 +13,10 @@ namespace NLib.Encoder
         /// </summary>
         private static readonly Dictionary<string, int> e2i = new Dictionary<string, int>();
         private static readonly Dictionary<int, string> i2e = new Dictionary<int, string>();
+        /// <summary>
+        /// Decode ends a reference at the first of these after its '&amp;'.
+        /// </summary>
+        private static readonly char[] referenceEnds = { ';', '&' };
         private static Tuple<string, int>[] entities = new Tuple<string, int>[] {
             new Tuple<string, int>("quot", 0x22),new Tuple<string, int>("amp", 0x26),new Tuple<string, int>("lt", 0x3c),new Tuple<string, int>("gt", 0x3e),new Tuple<string, int>("nbsp", 0xa0),
             new Tuple<string, int>("copy", 0xa9),new Tuple<string, int>("reg", 0xae),new Tuple<string, int>("Agrave", 0xc0),new Tuple<string, int>("Aacute", 0xc1),new Tuple<string, int>("Acirc", 0xc2),
@@ -85,7 +89,7 @@ namespace NLib.Encoder
                 {
                     // Without a ';' before the next '&' only the '&' is copied. Scanning then
                     // carries on at the next character, so the rest of the text is still decoded.
-                    int end = value.IndexOfAny(new[] { ';', '&' }, index + 1);
+                    int end = value.IndexOfAny(referenceEnds, index + 1);
                     if (end == -1 || value[end] == '&')
                     {
                         sb.Append(c);
